@@ -29,6 +29,7 @@ public class PopBumper : MonoBehaviour
             {
                 registry = FindObjectOfType<Registry>();
             }
+            registry.ChangeValue("POP.NUM_HITS", 1);
         }
     }
 }
