@@ -174,7 +174,7 @@ public class Registry : MonoBehaviour {
         SetValue("MODE.SUPER_SOUP.INDICATOR", 2);
         SetValue("RAMP.LEFT.COUNT", 0);
         SetValue("RAMP.RIGHT.COUNT", 0);
-        ChangeValue("rampCountTarget", 1);
+        ChangeValue("rampCountTarget", 1, 3);
         ChangeValue("POP.POINT_MULTIPLIER", 19, 1);
         // setup secondary rewards
         long initPophits = GetValue("POP.NUM_HITS", 0);
