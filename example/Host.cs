@@ -59,13 +59,11 @@ public static class Host
     /// <summary>The newest ball enters, leaves, or hits the part: trigger messages on a trigger, a collision on a solid part.</summary>
     static void Touch(string verb, string name)
     {
-        var part = GameObject.Find(name);
-        var ball = GameObject.FindGameObjectsWithTag("Player").LastOrDefault();
+        var part = GameObject.Find(name)?.GetComponent<Collider>();
+        var ball = GameObject.FindGameObjectsWithTag("Player").LastOrDefault()?.GetComponent<Collider>();
         if (part == null || ball == null) throw new ArgumentException("no part " + name + " or no ball");
-        var collider = ball.GetComponent<Collider>();
-        bool trigger = part.GetComponent<Collider>().isTrigger;
-        if (verb != "leave") part.SendMessage(trigger ? "OnTriggerEnter" : "OnCollisionEnter", trigger ? collider : new Collision { collider = collider });
-        if (verb != "enter" && trigger) part.SendMessage("OnTriggerExit", collider);
+        if (verb != "leave") part.gameObject.SendMessage(part.isTrigger ? "OnTriggerEnter" : "OnCollisionEnter", part.isTrigger ? ball : new Collision { collider = ball });
+        if (verb != "enter" && part.isTrigger) part.gameObject.SendMessage("OnTriggerExit", ball);
     }
 
     /// <summary>Every active Text, the lit lights, the flippers' hinge targets and the balls with their velocity.</summary>

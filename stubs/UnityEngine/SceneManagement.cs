@@ -23,7 +23,11 @@ namespace UnityEngine.SceneManagement
         public static Scene GetActiveScene() => active;
 
         /// <summary>Takes effect before the next frame's scripts run.</summary>
-        public static void LoadScene(int sceneBuildIndex) => pending = sceneBuildIndex;
+        public static void LoadScene(int sceneBuildIndex)
+        {
+            if (sceneBuildIndex < 0 || sceneBuildIndex >= sceneBuilders.Count) Debug.LogError("Scene " + sceneBuildIndex + " is not in the build");
+            else pending = sceneBuildIndex;
+        }
 
         /// <summary>
         /// Runs one frame: a pending scene load, Start once before a script's first Update,
