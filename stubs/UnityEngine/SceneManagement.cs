@@ -55,7 +55,7 @@ namespace UnityEngine.SceneManagement
 
         static void Run(string message, bool started)
         {
-            foreach (var script in Live().SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList())
+            foreach (var script in Object.FindObjectsOfType<MonoBehaviour>())
             {
                 if (script.started != started || !script.enabled || !script.gameObject.activeInHierarchy || script.destroyed) continue;
                 script.started = true;
