@@ -85,7 +85,7 @@ public class TableTests
     {
         Play("enter Plunger", "press Plunge", "wait 0.5", "release Plunge", "leave Plunger", "hit PopBumper1");
         var ball = Balls.Single();
-        var push = GameObject.Find("PopBumper1").transform.position - ball.transform.position;
+        var push = ball.transform.position - GameObject.Find("PopBumper1").transform.position;
         push.Normalize();
         Assert.Equal(Vector3.forward + push * 50, Velocity(ball));
         Assert.Equal(1, Value("POP.NUM_HITS"));
@@ -180,6 +180,9 @@ public class TableTests
         Run("wait 30");
         Assert.Equal(1, Value("MODE.SALT.INDICATOR"));
         Assert.Equal(1, Value("SALT.MULT"));
+
+        Play("hit LOOP.RIGHT", "hit RAMP.LEFT", "enter Drain", "wait 10", "hit LOOP.RIGHT", "hit RAMP.LEFT", "wait 25");
+        Assert.Equal(250, Value("SALT.MULT")); // the first ball's timer is gone with it
     }
 
     [Fact]
@@ -231,6 +234,9 @@ public class TableTests
         Run("enter Drain", "enter Drain");
         Assert.Equal(1, Value("MODE.MEATBALL_MULTIBALL.INDICATOR"));
         Assert.Equal(1, Value("MULT.RAMP.LEFT"));
+        Run([.. LightLock, "enter SCOOP.OVEN"]);
+        Assert.Equal(0, Value("MODE.MEATBALL_MULTIBALL"));
+        Assert.Equal(1, Value("MEATBALL.LOCKED"));
     }
 
     [Fact]

@@ -15,7 +15,7 @@ public class PopBumper : MonoBehaviour
         {
             Rigidbody rb = col.GetComponent<Rigidbody>();
             //difference between collider position an popbumper position is the direction the ball is attempting to go.
-            Vector3 direction = transform.position - col.transform.position;
+            Vector3 direction = col.transform.position - transform.position;
             //we keep the y value at zero, because we're in bagatelle-pinball game.
             direction.y = 0;
             //normalize for reasons, such as using forces to move ball to mitigate some issues with velocity.

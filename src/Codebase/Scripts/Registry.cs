@@ -138,13 +138,13 @@ public class Registry : MonoBehaviour {
             if (timer >= seconds) expireWrapper();
         };
         OnUpdate += updateWrapper;
-        AddListener("BallNum", expireAction);
 
         expireWrapper = () => {
             OnUpdate -= updateWrapper;
-            RemoveListener("BallNum", expireAction);
+            RemoveListener("BallNum", expireWrapper);
             if (expireAction != null) expireAction();
         };
+        AddListener("BallNum", expireWrapper);
         return expireWrapper;
     }
 
@@ -237,6 +237,7 @@ public class Registry : MonoBehaviour {
         SetValue("MODE.MEATBALL_MULTIBALL", 1);
         SetValue("MEATBALL_PROGRESS", 0);
         SetValue("LOCK", 0);
+        SetValue("MEATBALL.LOCKED", 0);
         ChangeValue("BallsInPlay", 2);
 
         // Add a couple balls
