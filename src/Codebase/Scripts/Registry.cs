@@ -100,7 +100,7 @@ public class Registry : MonoBehaviour {
         AddListener("RAMP.RIGHT.COUNT", OnRampCountChanged);
         AddListener("SCOOP.SINK", OnScoopSinkChanged);
         AddListener("LOOP.RIGHT.COUNT", OnRightLoopChanged);
-        AddListener("SCOOP.OVEN", OnWizardProgress_OverScoop);
+        AddListener("SCOOP.OVEN", OnWizardProgress_OvenScoop);
         AddListener("SCOOP.OVEN", OnMeatballProgress_OvenScoop);
         AddListener("RAMP.RIGHT.COUNT", OnMeatballProgress_RightRamp);
         AddListener("SCOOP.CUTTING_BOARD", OnMeatballProgress_CuttingBoard);
@@ -517,7 +517,7 @@ public class Registry : MonoBehaviour {
         SetValue("Arrow-Oven", 2);
     }
 
-    void OnWizardProgress_OverScoop() {
+    void OnWizardProgress_OvenScoop() {
         if (GetValue("MODE.WIZARD") > 0
             || GetValue("MODE.WIZARD.INDICATOR") == 0) {
             return;
