@@ -42,10 +42,10 @@ public class Indicator : MonoBehaviour {
     // Update is called once per frame
     void Update() {
         LightMode mode = (LightMode)Registry.current.GetValue(gameObject.name, 0);
-        if ((int)DebugLightMode != 0) {
+        if (DebugLightMode != LightMode.OFF) {
             mode = DebugLightMode;
         }
-        if ((int)mode == (int)LightMode.OFF && isLit) {
+        if (mode == LightMode.OFF && isLit) {
             TurnOff();
         } else if (mode == LightMode.SOLID && !isLit) {
             TurnOn();
