@@ -120,7 +120,7 @@ public class Plunger : MonoBehaviour
         {
             f = maxForce;
         }
-        ballRB.GetComponent<Rigidbody>().AddForce(Vector3.forward * f);
+        ballRB.AddForce(Vector3.forward * f);
     }
 
     //the plunger uses on trigger enter and exit to keep track of the ball in its area.
