@@ -25,20 +25,20 @@ public class NudgeManager : MonoBehaviour
 
         if (Input.GetButtonDown("NudgeLeft"))
         {
-            var g = GameObject.FindGameObjectsWithTag("Player");
-            foreach (var q in g)
+            var balls = GameObject.FindGameObjectsWithTag("Player");
+            foreach (var ball in balls)
             {
-                q.GetComponent<Rigidbody>().AddForce(new Vector3(force, 0, force / 2f));
+                ball.GetComponent<Rigidbody>().AddForce(new Vector3(force, 0, force / 2f));
             }
             tiltSensor += 1f;
             Camera.main.GetComponent<CameraJiggler>().Nudge();
         }
         if (Input.GetButtonDown("NudgeRight"))
         {
-            var g = GameObject.FindGameObjectsWithTag("Player");
-            foreach (var q in g)
+            var balls = GameObject.FindGameObjectsWithTag("Player");
+            foreach (var ball in balls)
             {
-                q.GetComponent<Rigidbody>().AddForce(new Vector3(-force, 0, force / 2f));
+                ball.GetComponent<Rigidbody>().AddForce(new Vector3(-force, 0, force / 2f));
             }
             tiltSensor += 1f;
             Camera.main.GetComponent<CameraJiggler>().Nudge();
