@@ -4,7 +4,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>One short test a job, on the table as the example builds it, played through typed commands.</summary>
+/// <summary>The table's play, on the table as the example builds it, through typed commands.</summary>
 public class TableTests
 {
     static readonly string[] SuperSoupShots = [.. Times(3, "hit RAMP.LEFT"), .. Times(3, "hit RAMP.RIGHT")];
